@@ -1,0 +1,53 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Drawing;
+using System.Windows.Forms;
+using Xunit;
+
+namespace ProjectGarriVia.Tests
+{
+	public class StartTests
+	{
+		[Fact]
+		public void StartInstallsTheHookAndLoadsWithoutAMessageBox()
+		{
+			Board.Run(delegate{
+				Assert.True(Board.Form.Visible);
+				Assert.Equal(0,Board.BoxesAtStart);
+				Assert.Equal(1,Board.PressKey((int)Keys.A));
+				Assert.True(Board.Form.Visible);
+			});
+		}
+		
+		[Fact]
+		public void F1AndF17PressedAnywhereToggleTheWindow()
+		{
+			Board.Run(delegate{
+				Board.PressKey((int)Keys.F1);
+				Assert.False(Board.Form.Visible);
+				Board.PressKey((int)Keys.F17);
+				Assert.True(Board.Form.Visible);
+			});
+		}
+		
+		[Fact]
+		public void CtrlNAddsANoteBelowAndRightOfTheLast()
+		{
+			Board.Run(delegate{
+				List<Label> lbls=Board.Get<List<Label>>(Board.Form,"lbls");
+				List<TextBox> txts=Board.Get<List<TextBox>>(Board.Form,"txts");
+				List<TextBox> fukis=Board.Get<List<TextBox>>(Board.Form,"fukis");
+				Board.Key(Board.Form,Keys.Control|Keys.N);
+				Board.Key(Board.Form,Keys.Control|Keys.N);
+				int i=lbls.Count-1;
+				Assert.Contains(lbls[i],Board.Form.Controls.Cast<Control>());
+				Assert.Contains(txts[i],Board.Form.Controls.Cast<Control>());
+				Assert.Contains(fukis[i],Board.Form.Controls.Cast<Control>());
+				Assert.False(fukis[i].Visible);
+				Assert.Equal(new Point(lbls[i].Right,lbls[i].Top),txts[i].Location);
+				Assert.Equal(new Point(lbls[i-1].Left+20,lbls[i-1].Top+20),lbls[i].Location);
+				Assert.True(txts[i].Focused);
+			});
+		}
+	}
+}

@@ -373,7 +373,7 @@ namespace ProjectGarriVia
 						int.Parse(sr.ReadLine()),
 						int.Parse(sr.ReadLine()),
 						int.Parse(sr.ReadLine()));
-					txts[i].Font=new Font(FontFamily.GenericSansSerif,int.Parse(sr.ReadLine()));
+					txts[i].Font=new Font(FontFamily.GenericSansSerif,float.Parse(sr.ReadLine()));
 					txts[i].ForeColor=Color.FromArgb(int.Parse(sr.ReadLine()));
 					txts[i].BackColor=Color.FromArgb(int.Parse(sr.ReadLine()));
 					
@@ -381,6 +381,7 @@ namespace ProjectGarriVia
 					while((str=sr.ReadLine())!=null){
 						txts[i].Text+=str+"\n";
 					}
+					if(txts[i].Text.Length>0)txts[i].Text=txts[i].Text.Substring(0,txts[i].Text.Length-1);
 					sr.Close();
 					// The label takes its height from the text box. The text box's height follows
 					// its font, not the saved number.
@@ -394,13 +395,14 @@ namespace ProjectGarriVia
 						int.Parse(sr.ReadLine()),
 						int.Parse(sr.ReadLine()),
 						int.Parse(sr.ReadLine()));
-					fukis[i].Font=new Font(FontFamily.GenericSansSerif,int.Parse(sr.ReadLine()));
+					fukis[i].Font=new Font(FontFamily.GenericSansSerif,float.Parse(sr.ReadLine()));
 					fukis[i].ForeColor=Color.FromArgb(int.Parse(sr.ReadLine()));
 					fukis[i].BackColor=Color.FromArgb(int.Parse(sr.ReadLine()));
 					
 					while((str=sr.ReadLine())!=null){
 						fukis[i].Text+=str+"\n";
 					}
+					if(fukis[i].Text.Length>0)fukis[i].Text=fukis[i].Text.Substring(0,fukis[i].Text.Length-1);
 					sr.Close();
 				}
 			}catch{
@@ -1109,8 +1111,8 @@ namespace ProjectGarriVia
 					fukis[tg].Font.Size+"\n"+
 					fukis[tg].ForeColor.ToArgb().ToString()+"\n"+
 					fukis[tg].BackColor.ToArgb().ToString()+"\n"+
-					fukis[tg].Lines.Length+"\n"+//同じく1ひく。
-					fukis[tg].Text;
+					fukis[tg].Text.Split(new string[]{"\n"},StringSplitOptions.None).Length+"\n"+
+					fukis[tg].Text+"\n";
 			}
 			
 			Clipboard.Clear();
@@ -1144,7 +1146,7 @@ namespace ProjectGarriVia
 						int.Parse(clipboardmemo[n+1]),
 						int.Parse(clipboardmemo[n+2]),
 						int.Parse(clipboardmemo[n+3]));
-					txts[i].Font=new Font(FontFamily.GenericSansSerif,int.Parse(clipboardmemo[n+4]));
+					txts[i].Font=new Font(FontFamily.GenericSansSerif,float.Parse(clipboardmemo[n+4]));
 					txts[i].ForeColor=Color.FromArgb(int.Parse(clipboardmemo[n+5]));
 					txts[i].BackColor=Color.FromArgb(int.Parse(clipboardmemo[n+6]));
 					
@@ -1161,7 +1163,7 @@ namespace ProjectGarriVia
 						int.Parse(clipboardmemo[n+1]),
 						int.Parse(clipboardmemo[n+2]),
 						int.Parse(clipboardmemo[n+3]));
-					fukis[i].Font=new Font(FontFamily.GenericSansSerif,int.Parse(clipboardmemo[n+4]));
+					fukis[i].Font=new Font(FontFamily.GenericSansSerif,float.Parse(clipboardmemo[n+4]));
 					fukis[i].ForeColor=Color.FromArgb(int.Parse(clipboardmemo[n+5]));
 					fukis[i].BackColor=Color.FromArgb(int.Parse(clipboardmemo[n+6]));
 					
@@ -1171,6 +1173,7 @@ namespace ProjectGarriVia
 					for(;n<mxn;n++){
 						fukis[i].Text+=clipboardmemo[n]+"\n";
 					}
+					fukis[i].Text=fukis[i].Text.Substring(0,fukis[i].Text.Length-1);
 				}
 				
 			}catch{

@@ -15,7 +15,7 @@ namespace ProjectGarriVia.Tests
 	/// <summary>
 	/// Starts the program once through Program.Main, on a thread of its own, in a working folder
 	/// that holds the shipped data/general.txt. All form work of the tests runs on that thread.
-	/// Every message box is closed as it opens, and its text is kept in Boxes.
+	/// Every message box is closed as it opens, and its caption is kept in Boxes.
 	/// </summary>
 	static class Board
 	{
@@ -36,10 +36,12 @@ namespace ProjectGarriVia.Tests
 			ManualResetEvent running=new ManualResetEvent(false);
 			Thread ui=new Thread(delegate(){
 				System.Windows.Forms.Timer closer=new System.Windows.Forms.Timer();
+				List<Form> closed=new List<Form>();
 				closer.Interval=50;
 				closer.Tick+=delegate{
 					foreach(Form f in new List<Form>(Application.OpenForms.Cast<Form>())){
-						if(f is MainForm)continue;
+						if(f.GetType().DeclaringType!=typeof(MessageBox) || closed.Contains(f))continue;
+						closed.Add(f);
 						Boxes.Add(f.Text);
 						f.Close();
 					}
@@ -71,6 +73,30 @@ namespace ProjectGarriVia.Tests
 		{
 			if(c is MainForm)Call(c,"Form1_KeyDown",c,new KeyEventArgs(keys));
 			else Call(c,"OnKeyDown",new KeyEventArgs(keys));
+		}
+		
+		/// <summary>A drop of paths through the form's own DragDrop handler, or a control's OnDragDrop.</summary>
+		public static void Drop(Control c,params string[] paths)
+		{
+			DragEventArgs e=new DragEventArgs(new DataObject(DataFormats.FileDrop,paths),0,0,0,DragDropEffects.Copy,DragDropEffects.None);
+			if(c is MainForm)Call(c,"Form1_DragDrop",c,e);
+			else Call(c,"OnDragDrop",e);
+		}
+		
+		public static void Mouse(string handler,int x,int y)
+		{
+			Call(Form,handler,Form,new MouseEventArgs(MouseButtons.Left,1,x,y,0));
+		}
+		
+		/// <summary>Deletes every note on the board with Ctrl+D, each targeted by focusing its text box.</summary>
+		public static void Clear()
+		{
+			List<bool> deleted=Get<List<bool>>(Form,"wasDeleated");
+			for(int i=0;i<deleted.Count;i++){
+				if(deleted[i])continue;
+				Get<List<TextBox>>(Form,"txts")[i].Focus();
+				Key(Form,Keys.Control|Keys.D);
+			}
 		}
 		
 		/// <summary>Runs work on the form's thread and hands its failure back.</summary>

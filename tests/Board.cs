@@ -58,6 +58,10 @@ namespace ProjectGarriVia.Tests
 			BoxesAtStart=Boxes.Count;
 		}
 		
+		public static List<Label> Lbls{get{return Get<List<Label>>(Form,"lbls");}}
+		public static List<TextBox> Txts{get{return Get<List<TextBox>>(Form,"txts");}}
+		public static List<TextBox> Fukis{get{return Get<List<TextBox>>(Form,"fukis");}}
+		
 		public static T Get<T>(object o,string name)
 		{
 			return (T)o.GetType().GetField(name,BindingFlags.Instance|BindingFlags.NonPublic).GetValue(o);
@@ -88,13 +92,20 @@ namespace ProjectGarriVia.Tests
 			Call(Form,handler,Form,new MouseEventArgs(MouseButtons.Left,1,x,y,0));
 		}
 		
+		/// <summary>A click on the empty board: the next note goes there, and no note is targeted.</summary>
+		public static void Click(int x,int y)
+		{
+			Mouse("Form1_MouseDown",x,y);
+			Mouse("Form1_MouseUp",x,y);
+		}
+		
 		/// <summary>Deletes every note on the board with Ctrl+D, each targeted by focusing its text box.</summary>
 		public static void Clear()
 		{
 			List<bool> deleted=Get<List<bool>>(Form,"wasDeleated");
 			for(int i=0;i<deleted.Count;i++){
 				if(deleted[i])continue;
-				Get<List<TextBox>>(Form,"txts")[i].Focus();
+				Txts[i].Focus();
 				Key(Form,Keys.Control|Keys.D);
 			}
 		}

@@ -19,10 +19,9 @@ namespace ProjectGarriVia.Tests
 			Board.Clear();
 			Board.Mouse("Form1_MouseDown",x,y);
 			Board.Drop(Board.Form,file,Board.Folder);
-			List<TextBox> txts=Board.Get<List<TextBox>>(Board.Form,"txts");
-			txts[txts.Count-1].Text="hello";
+			Board.Txts[Board.Txts.Count-1].Text="hello";
 			Board.Key(Board.Form,Keys.Control|Keys.N);
-			return txts.Count-2;
+			return Board.Txts.Count-2;
 		}
 		
 		static void AssertSameNote(MainForm a,int i,MainForm b,int j)
@@ -65,7 +64,7 @@ namespace ProjectGarriVia.Tests
 				int boxes=Board.Boxes.Count;
 				Board.Key(Board.Form,Keys.Control|Keys.V);
 				Assert.Equal(boxes,Board.Boxes.Count);
-				Assert.Equal(i+4,Board.Get<List<Label>>(Board.Form,"lbls").Count);
+				Assert.Equal(i+4,Board.Lbls.Count);
 				AssertSameNote(Board.Form,i,Board.Form,i+2);
 				AssertSameNote(Board.Form,i+1,Board.Form,i+3);
 			});

@@ -34,9 +34,9 @@ namespace ProjectGarriVia.Tests
 		public void CtrlNAddsANoteBelowAndRightOfTheLast()
 		{
 			Board.Run(delegate{
-				List<Label> lbls=Board.Get<List<Label>>(Board.Form,"lbls");
-				List<TextBox> txts=Board.Get<List<TextBox>>(Board.Form,"txts");
-				List<TextBox> fukis=Board.Get<List<TextBox>>(Board.Form,"fukis");
+				List<Label> lbls=Board.Lbls;
+				List<TextBox> txts=Board.Txts,fukis=Board.Fukis;
+				Board.Click(20,20);
 				Board.Key(Board.Form,Keys.Control|Keys.N);
 				Board.Key(Board.Form,Keys.Control|Keys.N);
 				int i=lbls.Count-1;
@@ -45,7 +45,8 @@ namespace ProjectGarriVia.Tests
 				Assert.Contains(fukis[i],Board.Form.Controls.Cast<Control>());
 				Assert.False(fukis[i].Visible);
 				Assert.Equal(new Point(lbls[i].Right,lbls[i].Top),txts[i].Location);
-				Assert.Equal(new Point(lbls[i-1].Left+20,lbls[i-1].Top+20),lbls[i].Location);
+				Assert.Equal(new Point(20,20),lbls[i-1].Location);
+				Assert.Equal(new Point(40,40),lbls[i].Location);
 				Assert.True(txts[i].Focused);
 			});
 		}

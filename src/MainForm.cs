@@ -1223,7 +1223,7 @@ namespace ProjectGarriVia
 			Graphics g = e.Graphics;
 			// A vertical gradient from Azure to RoyalBlue fills the client area.
 			using (
-				Brush b = new LinearGradientBrush(g.VisibleClipBounds, 
+				Brush b = new LinearGradientBrush(this.ClientRectangle, 
 				                                  Color.Azure, Color.RoyalBlue, 
 				                                  LinearGradientMode.Vertical)) {
 				using (Pen p = new Pen(Color.Black, 1.0f)) {

@@ -20,6 +20,22 @@ namespace ProjectGarriVia.Tests
 		}
 		
 		[Fact]
+		public void ARepaintedStripKeepsItsPlaceInTheBoardsGradient()
+		{
+			Board.Run(delegate{
+				Rectangle client=Board.Form.ClientRectangle;
+				Rectangle strip=new Rectangle(0,client.Height*3/4,50,10);
+				using(Bitmap bmp=new Bitmap(client.Width,client.Height))
+				using(Graphics g=Graphics.FromImage(bmp)){
+					g.SetClip(strip);
+					Board.Call(Board.Form,"MainForm_Paint",Board.Form,new PaintEventArgs(g,strip));
+					// Three quarters down, the red of Azure (240) has mostly given way to RoyalBlue's (65).
+					Assert.InRange(bmp.GetPixel(5,strip.Top).R,90,130);
+				}
+			});
+		}
+		
+		[Fact]
 		public void F1AndF17PressedAnywhereToggleTheWindow()
 		{
 			Board.Run(delegate{

@@ -744,6 +744,7 @@ namespace ProjectGarriVia
 				delegate(object s,DragEventArgs e){
 					
 					string[] usingpath=(string[])e.Data.GetData(DataFormats.FileDrop);
+					if(usingpath==null)return;
 					// If any dropped path does not exist, nothing is added at all.
 					foreach (string path in usingpath) {
 						if (File.Exists(path) || Directory.Exists(path)) {
@@ -971,6 +972,7 @@ namespace ProjectGarriVia
 		void Form1_DragDrop(object sender, DragEventArgs e)
 		{
 			string[] usingpath=(string[])e.Data.GetData(DataFormats.FileDrop);
+			if(usingpath==null)return;
 			foreach (string path in usingpath) {
 				if (File.Exists(path) || Directory.Exists(path)) {
 					continue;

@@ -82,7 +82,12 @@ namespace ProjectGarriVia.Tests
 		/// <summary>A drop of paths through the form's own DragDrop handler, or a control's OnDragDrop.</summary>
 		public static void Drop(Control c,params string[] paths)
 		{
-			DragEventArgs e=new DragEventArgs(new DataObject(DataFormats.FileDrop,paths),0,0,0,DragDropEffects.Copy,DragDropEffects.None);
+			Drop(c,new DataObject(DataFormats.FileDrop,paths));
+		}
+		
+		public static void Drop(Control c,DataObject data)
+		{
+			DragEventArgs e=new DragEventArgs(data,0,0,0,DragDropEffects.Copy,DragDropEffects.None);
 			if(c is MainForm)Call(c,"Form1_DragDrop",c,e);
 			else Call(c,"OnDragDrop",e);
 		}

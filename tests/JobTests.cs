@@ -46,6 +46,8 @@ namespace ProjectGarriVia.Tests
 				Board.Click(500,20);
 				Board.Drop(Board.Form,file,Path.Combine(Board.Folder,"missing"));
 				Assert.Equal(n,Board.Fukis.Count);
+				Board.Drop(Board.Form,new DataObject("text, not files"));
+				Assert.Equal(n,Board.Fukis.Count);
 				Board.Drop(Board.Form,file,Board.Folder);
 				Assert.Equal(n+1,Board.Fukis.Count);
 				Assert.True(Board.Fukis[n].Visible);
@@ -60,6 +62,7 @@ namespace ProjectGarriVia.Tests
 				string file=NewFile("drop.txt","a");
 				int i=NewNote(500,100);
 				Board.Drop(Board.Txts[i],file,Board.Folder);
+				Board.Drop(Board.Txts[i],new DataObject("text, not files"));
 				Assert.Equal(file+"\n"+Board.Folder+"\n",Board.Fukis[i].Text);
 			});
 		}

@@ -845,7 +845,8 @@ namespace ProjectGarriVia
 		void DeleteFusen()//テキストボックスバージョン(旧)
 		{
 			// Requires a targeted note. The controls are disposed, but their list entries stay,
-			// and wasDeleated marks the slot so that saving skips it.
+			// and wasDeleated marks the slot so that saving and the rubber band skip it. The
+			// label also leaves the selection, so Ctrl+C does not copy it.
 			if(nowTargetTag==MAGIC)return;
 			Control cl;
 			int tg;
@@ -860,6 +861,7 @@ namespace ProjectGarriVia
 			cl.Dispose();
 			
 			wasDeleated[tg]=true;
+			movingObject.Remove(lbls[tg]);
 			nowTargetTag=MAGIC;
 			Focus();
 			
@@ -1060,8 +1062,9 @@ namespace ProjectGarriVia
 			
 			//すべてのLabelを探査
 			foreach (Label lbl in lbls) {
-				// A label is selected only if it lies strictly inside the rectangle on every side.
-				if (x < lbl.Location.X && y < lbl.Location.Y) {
+				// A label is selected only if its note is not deleted and it lies strictly inside
+				// the rectangle on every side.
+				if (!wasDeleated[(int)lbl.Tag] && x < lbl.Location.X && y < lbl.Location.Y) {
 					//左上
 					if (rx > lbl.Location.X + lbl.Width && ry > lbl.Location.Y + lbl.Height) {
 						//繰り返しごとに初期化されないように

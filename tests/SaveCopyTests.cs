@@ -67,6 +67,15 @@ namespace ProjectGarriVia.Tests
 				Assert.Equal(i+4,Board.Lbls.Count);
 				AssertSameNote(Board.Form,i,Board.Form,i+2);
 				AssertSameNote(Board.Form,i+1,Board.Form,i+3);
+				// A deleted note leaves the selection, and the rubber band passes it over.
+				Board.Txts[i].Focus();
+				Board.Key(Board.Form,Keys.Control|Keys.D);
+				Board.Key(Board.Form,Keys.Control|Keys.C);
+				Assert.Equal("1",Clipboard.GetText().Split('\n')[0]);
+				Board.Mouse("Form1_MouseDown",390,290);
+				Board.Mouse("Form1_MouseUp",440,350);
+				Board.Key(Board.Form,Keys.Control|Keys.C);
+				Assert.Equal("3",Clipboard.GetText().Split('\n')[0]);
 			});
 		}
 	}

@@ -334,10 +334,11 @@ namespace ProjectGarriVia
 			 * x,y,w,h,px,fc,bc,だいたいのテキスト
 			 */
 			
+			StreamReader sr=null;
 			try{
 				// general.txt holds the saved note count and then five lines for each format slot,
 				// 20 lines in all.
-				StreamReader sr=new StreamReader("data\\general.txt",System.Text.Encoding.GetEncoding("shift_jis"));
+				sr=new StreamReader("data\\general.txt",System.Text.Encoding.GetEncoding("shift_jis"));
 				
 				int allfusencnt=int.Parse(sr.ReadLine());
 				
@@ -408,6 +409,7 @@ namespace ProjectGarriVia
 			}catch{
 				// If reading fails partway, notes created before the failure stay on the board.
 				// Only the format slots fall back to the defaults.
+				if(sr!=null)sr.Close();
 				MessageBox.Show("読み込みに失敗しました。");
 				for(int i=0;i<4;i++){
 					lblwidths[i]=lbl_default_width;

@@ -7,6 +7,8 @@ namespace ProjectGarriVia
     {
         private static KeyboardHook keyboardhook = new KeyboardHook(new KeyboardHookedEventHandler(HandleKeyboardHooked));
 
+        static Program() { } // installs the hook before Main; .NET Framework 4 would otherwise wait for a read of keyboardhook
+
         private static void HandleKeyboardHooked(object sender, KeyboardHookedEventArgs e) // Process keystrokes here
         {
             if (e.KeyCode == Keys.F1 | e.KeyCode == Keys.F17)

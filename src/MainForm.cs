@@ -487,7 +487,7 @@ namespace ProjectGarriVia
 				(
 					delegate(object s,EventArgs e){
 						nowTargetTag=(int)lbl.Tag;
-						Controls[Controls.IndexOf(txts[(int)lbl.Tag])].Focus();
+						txts[(int)lbl.Tag].Focus();
 					}
 				);//nowTargetTag切り替え
 			
@@ -831,8 +831,7 @@ namespace ProjectGarriVia
 			
 			// The new slot starts as not deleted, which keeps wasDeleated the same length as the
 			// other lists.
-			bool tmp=false;
-			wasDeleated.Add(tmp);
+			wasDeleated.Add(false);
 			//座標を少しづつずらしていく
 			tx+=20;
 			ty+=20;
@@ -850,17 +849,11 @@ namespace ProjectGarriVia
 			// and wasDeleated marks the slot so that saving and the rubber band skip it. The
 			// label also leaves the selection, so Ctrl+C does not copy it.
 			if(nowTargetTag==MAGIC)return;
-			Control cl;
-			int tg;
+			int tg=nowTargetTag;
 			
-			tg=nowTargetTag;
-			
-			cl=Controls[Controls.IndexOf(txts[tg])];
-			cl.Dispose();
-			cl=Controls[Controls.IndexOf(lbls[tg])];
-			cl.Dispose();
-			cl=Controls[Controls.IndexOf(fukis[tg])];
-			cl.Dispose();
+			txts[tg].Dispose();
+			lbls[tg].Dispose();
+			fukis[tg].Dispose();
 			
 			wasDeleated[tg]=true;
 			movingObject.Remove(lbls[tg]);
@@ -1233,9 +1226,7 @@ namespace ProjectGarriVia
 				Brush b = new LinearGradientBrush(this.ClientRectangle, 
 				                                  Color.Azure, Color.RoyalBlue, 
 				                                  LinearGradientMode.Vertical)) {
-				using (Pen p = new Pen(Color.Black, 1.0f)) {
-					g.FillRectangle(b, this.ClientRectangle);
-				}
+				g.FillRectangle(b, this.ClientRectangle);
 			}
 		}
 		#endregion

@@ -38,7 +38,7 @@ namespace ProjectGarriVia
 		/// Sentinel for nowTargetTag meaning no note is targeted. Real note indices start at 0 and
 		/// grow by one per note.
 		/// </summary>
-		const int MAGIC=29598;
+		const int NO_TARGET=29598;
 		
 		const int lbl_default_width=10;
 		const int lbl_default_height=18;
@@ -47,10 +47,10 @@ namespace ProjectGarriVia
 		System.ComponentModel.IContainer components = null;
 		int tx=20,ty=20;//新しく作るときの場所
 		/// <summary>
-		/// Holds the shared index of the focused note, or MAGIC. Ctrl+F needs a real index, and
-		/// Ctrl+V, Ctrl+Z and Ctrl+Y act only when it is MAGIC.
+		/// Holds the shared index of the focused note, or NO_TARGET. Ctrl+F needs a real index, and
+		/// Ctrl+V, Ctrl+Z and Ctrl+Y act only when it is NO_TARGET.
 		/// </summary>
-		int nowTargetTag=MAGIC;//テキストボックスのタグにそのオブジェクトのtagbox番号を入れておく
+		int nowTargetTag=NO_TARGET;//テキストボックスのタグにそのオブジェクトのtagbox番号を入れておく
 		
 		/// <summary>
 		/// 「バツを押したとき」用のフラグ
@@ -437,7 +437,7 @@ namespace ProjectGarriVia
 						DeleteFusen();//was deleted
 						break;
 					case Keys.F:
-						if(nowTargetTag!=MAGIC)VisibleChangeFukidasi();
+						if(nowTargetTag!=NO_TARGET)VisibleChangeFukidasi();
 						break;
 					case Keys.S:
 						SaveData();
@@ -445,7 +445,7 @@ namespace ProjectGarriVia
 					case Keys.V:
 						// Runs only when no note is targeted, so Ctrl+V inside a text box still
 						// pastes text normally.
-						if(nowTargetTag==MAGIC)PasteFusen();
+						if(nowTargetTag==NO_TARGET)PasteFusen();
 						break;
 					case Keys.C:
 						CopyFusen();
@@ -454,10 +454,10 @@ namespace ProjectGarriVia
 						CaptureScreen();
 						break;
 					case Keys.Z:
-						if(nowTargetTag==MAGIC)MessageBox.Show("いまのはまずかったよ、"+System.Environment.UserName+"。\nまだ付箋操作のEndoは実装されてないんだ。" ," (◕ ‿ ‿　◕) ");
+						if(nowTargetTag==NO_TARGET)MessageBox.Show("いまのはまずかったよ、"+System.Environment.UserName+"。\nまだ付箋操作のEndoは実装されてないんだ。" ," (◕ ‿ ‿　◕) ");
 						break;
 					case Keys.Y:
-						if(nowTargetTag==MAGIC)MessageBox.Show("いまのはまずかったよ、"+System.Environment.UserName+"。\nまだ付箋操作のRedoは実装されてないんだ。" ," (◕ ‿ ‿　◕) ");
+						if(nowTargetTag==NO_TARGET)MessageBox.Show("いまのはまずかったよ、"+System.Environment.UserName+"。\nまだ付箋操作のRedoは実装されてないんだ。" ," (◕ ‿ ‿　◕) ");
 						break;
 					default:
 						break;
@@ -848,7 +848,7 @@ namespace ProjectGarriVia
 			// Requires a targeted note. The controls are disposed, but their list entries stay,
 			// and wasDeleated marks the slot so that saving and the rubber band skip it. The
 			// label also leaves the selection, so Ctrl+C does not copy it.
-			if(nowTargetTag==MAGIC)return;
+			if(nowTargetTag==NO_TARGET)return;
 			int tg=nowTargetTag;
 			
 			txts[tg].Dispose();
@@ -857,7 +857,7 @@ namespace ProjectGarriVia
 			
 			wasDeleated[tg]=true;
 			movingObject.Remove(lbls[tg]);
-			nowTargetTag=MAGIC;
+			nowTargetTag=NO_TARGET;
 			Focus();
 			
 		}
@@ -1071,7 +1071,7 @@ namespace ProjectGarriVia
 			// Clearing focus and the target lets form-level shortcuts such as Ctrl+V act on the
 			// board.
 			ActiveControl=null;
-			nowTargetTag=MAGIC;
+			nowTargetTag=NO_TARGET;
 		}
 		
 		#endregion
@@ -1082,7 +1082,7 @@ namespace ProjectGarriVia
 			//とりまクリア
 			string clipboardmemo=movingObject.Count.ToString()+"\n";
 			
-			int tg=MAGIC;
+			int tg=NO_TARGET;
 			
 			foreach(Control c in movingObject){//移動オブジェクトリストごとに
 				tg=(int)c.Tag;
